@@ -93,6 +93,6 @@ namespace Microsoft.Spark.Sql
 
     public class Row(object[] values)
     {
-        public T GetAs<T>(int index) => (T)Convert.ChangeType(values[index], typeof(T));
+        public T GetAs<T>(int index) => (T)values[index];
     }
 }

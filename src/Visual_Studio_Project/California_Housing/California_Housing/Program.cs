@@ -43,7 +43,7 @@ namespace California_Housing
 
             // How big is the population for this dataset?
             DataFrame total_population = dropped_df.Select(Functions.Sum(dropped_df.Col("population")));
-            int tot_population = total_population.Collect().FirstOrDefault().GetAs<int>(0);
+            double tot_population = total_population.Collect().FirstOrDefault().GetAs<double>(0);
             System.Console.WriteLine($"Total population is: {tot_population}");
 
             // Use filter to show the value of median_house_value if the median_income is between 6.5 and 6.6 and the median_house_value is between 250k and 300k
