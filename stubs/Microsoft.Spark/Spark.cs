@@ -57,7 +57,7 @@ namespace Microsoft.Spark.Sql
                 Console.WriteLine($" |-- {column[0]}: {column[1]}");
         }
 
-        public void Show(int numRows, int truncate, bool vertical)
+        public void Show(int numRows = 20, int truncate = 20, bool vertical = false)
         {
             foreach (object[] values in Query($"SELECT * FROM ({sql}) LIMIT {numRows}"))
                 Console.WriteLine(string.Join(" | ", values.Select(v => $"{(v is DBNull ? "null" : v)}").Select(s => s.Length > truncate ? s[..truncate] : s)));

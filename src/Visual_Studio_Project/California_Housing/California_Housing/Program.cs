@@ -28,15 +28,15 @@ namespace California_Housing
                                                   "median_house_value", 
                                                   "ocean_proximity");
             house_df.PrintSchema();
-            house_df.Show(20, 20, false);
+            house_df.Show();
 
             // Drop the longitude and latitude columns
             DataFrame dropped_df = house_df.Drop("longitude", "latitude");
-            dropped_df.Show(20, 20, false);
+            dropped_df.Show();
 
             // How many properties are near the Bay Area?
             DataFrame bay_area_df = dropped_df.Where("ocean_proximity = 'NEAR BAY'");
-            bay_area_df.Show(20, 20, false);
+            bay_area_df.Show();
 
             // Display the number of properties near the bay area in console output:
             System.Console.WriteLine($"There are {bay_area_df.Count()} properties near Bay Area");
@@ -50,7 +50,7 @@ namespace California_Housing
             DataFrame filtered_data = dropped_df.Select("median_income", "median_house_value")
                 .Filter(dropped_df["median_income"].Between(6.5, 6.6) & 
                         dropped_df["median_house_value"].Between(250000, 300000));
-            filtered_data.Show(20, 20, false);
+            filtered_data.Show();
 
             // Stop the Spark application
             spark.Stop();
